@@ -1065,7 +1065,7 @@ using System.ComponentModel;
             DailogStat.SetMessageDialogType(GlobalEnumerations.MessageDialogType.ResetStatisticsCategory, null);
             DailogStat.Owner = ApplicationManager.GetManager().MainWindowObject as Window;
             DailogStat.ShowDialog();
-            if (DailogStat.ActionType == GlobalEnumerations.MessageActionType.No)
+            if (DailogStat.ActionType == GlobalEnumerations.MessageActionType.Yes)
                 {
                 Mouse.OverrideCursor = Cursors.Wait;
 
@@ -1224,9 +1224,9 @@ using System.ComponentModel;
 
 
             // The CSV name follows "Statistics
-            // CSV_<model>_<serial>_<yyyy.MM.dd>_<hh-mm-ss><extension>". Unlike save, e-mail and
-            // print, this handler does not call UpdateStatScannerObject first. Notes typed since
-            // the last of those calls are therefore not copied into StatSC before export.
+            // CSV_<model>_<serial>_<yyyy.MM.dd>_<hh-mm-ss><extension>". As in save, e-mail and
+            // print, notes and the header timestamp are copied into StatSC first.
+            UpdateStatScannerObject(); 
             filename = NGCommonDialogs.SaveStatisticsCSV(Paths.StatisticsPath, "Statistics CSV_" + StatSC.Model + "_" + StatSC.SerialNumber + "_" + StatSC.TimeStamp.ToString("yyyy.MM.dd") + "_" + StatSC.TimeStamp.ToString("hh-mm-ss") + ApplicationManager.GetManager().Resources.GetSettingNode("/appconfig/settings/file/statistics-CSV/extension"),
                                           ApplicationManager.GetManager().Resources.GetSettingNode("/appconfig/settings/file/statistics-CSV/extension"),
                                           ApplicationManager.GetManager().Resources.GetSettingNode("/appconfig/settings/file/statistics-CSV/filter"));
