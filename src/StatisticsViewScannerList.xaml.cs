@@ -140,6 +140,11 @@ namespace NGStatisticsView
             scannerDataBINDER.RemoveAll();
 
             Mouse.OverrideCursor = Cursors.Arrow;
+            if (IsWaitDialogActive)
+            {
+                waitDialog.Close();
+                IsWaitDialogActive = false;
+            }
         }
 
         #region DATA
@@ -199,7 +204,7 @@ namespace NGStatisticsView
         /// <summary>
         /// Rebuilds the visible list from the latest scan result. The list is cleared first and
         /// refilled with only the scanners that support statistics, so a scanner that stopped
-        /// qualifying drops out. This method is the only place that closes the wait dialog opened
+        /// qualifying drops out. This method and NoScannersFound close the wait dialog opened
         /// by GetLocalScanner_ActivateWaitDialog.
         /// </summary>
         public void CreateBinder()
@@ -597,7 +602,7 @@ namespace NGStatisticsView
                     if (ApplicationManager.GetManager().IsScannerBusy(rsmScanner.Model, rsmScanner.SerialNumber))
                     {
                         ShowScannerBusyMessage();
-                        // This return leaves Mouse.OverrideCursor set to Wait.
+                        Mouse.OverrideCursor = Cursors.Arrow;
                         return;
                     }
                 }
@@ -787,8 +792,8 @@ namespace NGStatisticsView
 
         /// <summary>
         /// Starts a scanner scan on a background worker and shows a modal wait dialog. ShowDialog
-        /// blocks here until CreateBinder closes the dialog, so the scan must produce at least one
-        /// progress report, or the dialog stays open.
+        /// blocks here until CreateBinder or NoScannersFound closes the dialog, that is until the
+        /// scan reports progress or completes with a non-OK status.
         /// </summary>
         public void GetLocalScanner_ActivateWaitDialog()
         {
