@@ -1278,6 +1278,7 @@ using System.ComponentModel;
                 }
 
 
+            Boolean NotesExpanded = ExpNotes.IsExpanded; 
             ExpNotes.IsExpanded = true; 
             Boolean NotesTrue = false; 
             // The watermark is blanked for the report and put back after the modal dialog closes.
@@ -1297,6 +1298,12 @@ using System.ComponentModel;
 
             ReportDialog = null; 
             count = 0; 
+            foreach (Expander Exptmp in ExpList)
+                {
+                Exptmp.IsExpanded = ExpMemoryList[count]; 
+                count++;
+                }
+            ExpNotes.IsExpanded = NotesExpanded; 
             if (NotesTrue==true)
                 {
                 NotesBox.Text = "Type Here";
