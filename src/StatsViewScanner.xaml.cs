@@ -39,7 +39,7 @@ namespace NGStatisticsView
         {
             // Icons swap before the Tag check, so the flash-off icon shows even when no state
             // request is sent.
-            FlassOff.Visibility = Visibility.Visible;
+            FlashOff.Visibility = Visibility.Visible;
             FlashOn.Visibility = Visibility.Collapsed;
             if (Tag.GetType().ToString().EndsWith("ScannerEx"))
             {
@@ -57,7 +57,7 @@ namespace NGStatisticsView
                     return;
             }
             FlashOn.Visibility = Visibility.Visible;
-            FlassOff.Visibility = Visibility.Collapsed;
+            FlashOff.Visibility = Visibility.Collapsed;
             if (Tag.GetType().ToString().EndsWith("ScannerEx"))
             {
                 ApplicationManager.GetManager().SetRSMScannerStateAsync((Tag as ScannerEx).Scanner, GlobalEnumerations.RSMScannerStates.FLASH_OFF, 200);
