@@ -29,24 +29,24 @@ namespace NGStatisticsView
         private void tblEdit_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             List<string> strDateTime = new List<string>();
-            char[] chrs = { '/', ':', ',', ' ' };
+            char[] separators = { '/', ':', ',', ' ' };
             // The timestamp text must hold a comma, with "/" between three date parts before it
             // and "h:m" after it; any other layout throws here with an index error.
-            string S=tblTimeStamp.Text;
-            string T=S.Split(chrs[2])[0];
-            string[] Tokens = T.Split(chrs[0]);
-            string U = S.Split(chrs[2])[1];
-            string[] T1= U.Split(chrs[1]);
-            strDateTime.Add(Tokens[0]);
-            strDateTime.Add(Tokens[1]);
-            strDateTime.Add(Tokens[2]);
-            strDateTime.Add(T1[0]);
+            string timeStampText=tblTimeStamp.Text;
+            string datePart=timeStampText.Split(separators[2])[0];
+            string[] dateParts = datePart.Split(separators[0]);
+            string timePart = timeStampText.Split(separators[2])[1];
+            string[] timeParts= timePart.Split(separators[1]);
+            strDateTime.Add(dateParts[0]);
+            strDateTime.Add(dateParts[1]);
+            strDateTime.Add(dateParts[2]);
+            strDateTime.Add(timeParts[0]);
             // Keeps only the minutes part before the first space, so "5/3/2021, 10:45 AM" gives
             // the list 5, 3, 2021, 10, 45.
-            strDateTime.Add(T1[1].Split(chrs[3])[0]);
+            strDateTime.Add(timeParts[1].Split(separators[3])[0]);
             // Any text not containing "am" in any case, including a 24-hour time, is treated as
             // PM.
-            if (S.ToLower().Contains("am"))
+            if (timeStampText.ToLower().Contains("am"))
             {
                 strDateTime.Add("AM");
             }
