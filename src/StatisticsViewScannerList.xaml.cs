@@ -127,7 +127,6 @@ namespace NGStatisticsView
 
         public void GetLocalScanner()
         {
-            ObservableCollection<ScannerEx> onlineStatsScannerItemsSource = new ObservableCollection<ScannerEx>();
             Mouse.OverrideCursor = Cursors.Wait;
 
             ApplicationManager manager = ApplicationManager.GetManager();
@@ -177,13 +176,13 @@ namespace NGStatisticsView
                 scannerDataBINDER.Context = GlobalEnumerations.ScannerContext.Online;
                 gdStatsViewScannerList.DataContext = this.scannerDataBINDER;
 
-                Binding iSI = new Binding();
-                iSI.Source = scannerDataBINDER.OnlineStatsScannerList;
-                iSI.Mode = BindingMode.OneWay;
+                Binding itemsSourceBinding = new Binding();
+                itemsSourceBinding.Source = scannerDataBINDER.OnlineStatsScannerList;
+                itemsSourceBinding.Mode = BindingMode.OneWay;
 
-                StatsScannerList.SetBinding(ListView.ItemsSourceProperty, iSI);
+                StatsScannerList.SetBinding(ListView.ItemsSourceProperty, itemsSourceBinding);
 
-                iSI = null;
+                itemsSourceBinding = null;
             }
         }
 
@@ -456,7 +455,7 @@ namespace NGStatisticsView
                     if (DOMScannerObj.State == GlobalEnumerations.ScannerObjectStates.InvalidObject)
                     {
                         Mouse.OverrideCursor = Cursors.Arrow;
-                        ShowInvalidConfiguratinError("USB Connected scanner: " + selItem.Scanner.SerialNumber);
+                        ShowInvalidConfigurationError("USB Connected scanner: " + selItem.Scanner.SerialNumber);
                     }
                     else if (DOMScannerObj.State == GlobalEnumerations.ScannerObjectStates.NoPluginAvailable)
                     {
@@ -492,7 +491,7 @@ namespace NGStatisticsView
         /// Shows the part of the given text after the last backslash. Split always returns at least
         /// one element, so with no backslash the whole text is shown.
         /// </summary>
-        private void ShowInvalidConfiguratinError(string fileName)
+        private void ShowInvalidConfigurationError(string fileName)
         {
             string[] names;
             string finalName = string.Empty;
@@ -594,12 +593,12 @@ namespace NGStatisticsView
             {
                 Mouse.OverrideCursor = Cursors.Wait;
 
-                ScannerEx rsmScanner = this.StatsScannerList.SelectedItem as ScannerEx;
-                RSMScanner scanner = rsmScanner.Scanner;
+                ScannerEx scannerItem = this.StatsScannerList.SelectedItem as ScannerEx;
+                RSMScanner scanner = scannerItem.Scanner;
 
                 if (ApplicationManager.GetManager().IsDSLTabOpen)
                 {
-                    if (ApplicationManager.GetManager().IsScannerBusy(rsmScanner.Model, rsmScanner.SerialNumber))
+                    if (ApplicationManager.GetManager().IsScannerBusy(scannerItem.Model, scannerItem.SerialNumber))
                     {
                         ShowScannerBusyMessage();
                         Mouse.OverrideCursor = Cursors.Arrow;
@@ -634,7 +633,7 @@ namespace NGStatisticsView
                     
                     smv.LoadDOM(scanner);
                     Mouse.OverrideCursor = Cursors.Arrow;
-                    ApplicationManager.GetManager().SetStatsViewSelectedScanner(rsmScanner);
+                    ApplicationManager.GetManager().SetStatsViewSelectedScanner(scannerItem);
                     // An empty name is passed on opening; later name changes come from the master
                     // view through SC_StatTabNameUpdated.
                     StatTabNameChanged("");
@@ -746,7 +745,7 @@ namespace NGStatisticsView
                     {
                         timerGetParametersDispatch = new DispatcherTimer();
                         timerGetParametersDispatch.Interval = TimeSpan.FromMilliseconds(1000);
-                        timerGetParametersDispatch.Tick += new EventHandler(timerGetParametes_Tick);
+                        timerGetParametersDispatch.Tick += new EventHandler(timerGetParameters_Tick);
                     }
 
                     timerGetParametersDispatch.Start();
@@ -763,7 +762,7 @@ namespace NGStatisticsView
         /// One-shot: the timer stops on its first tick. Nothing is loaded when the selection was
         /// cleared in the meantime.
         /// </summary>
-        void timerGetParametes_Tick(object sender, EventArgs e)
+        void timerGetParameters_Tick(object sender, EventArgs e)
         {
             timerGetParametersDispatch.Stop();
             if (selectedScanner != null)
