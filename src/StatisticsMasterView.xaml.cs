@@ -310,7 +310,7 @@ using System.ComponentModel;
                 ReturnState = DOMConfig.GetScannerStatistics(FileName[0],out StatSC);
                 if (ReturnState == GlobalEnumerations.ScannerObjectStates.GetScannerConfigurationStateSuccess)
                     {
-                    ucStatisticsHeader.Visibility = Visibility.Visible; ;
+                    ucStatisticsHeader.Visibility = Visibility.Visible;
                     ucStatistics.Visibility = Visibility.Visible;
 
                     // The header first binds to the scanner part of the statistics. SetHeader then
@@ -506,14 +506,14 @@ using System.ComponentModel;
             // IDs and values go into two separate panels within the same iteration. Row n of
             // OtherList1 lines up with row n of OtherList2 only while both panels are filled
             // together like this.
-            foreach (StatItem v in StatSC.StatisticsUnknown.Values)
+            foreach (StatItem item in StatSC.StatisticsUnknown.Values)
             {
-                Label tmp1 = new Label();
-                tmp1.Content = v.ID;
-                OtherList1.Children.Add(tmp1);
-                Label tmp2 = new Label();
-                tmp2.Content = v.DisplayValue;
-                OtherList2.Children.Add(tmp2);
+                Label idLabel = new Label();
+                idLabel.Content = item.ID;
+                OtherList1.Children.Add(idLabel);
+                Label valueLabel = new Label();
+                valueLabel.Content = item.DisplayValue;
+                OtherList2.Children.Add(valueLabel);
             }
 
             SetExpanderWarningIcon();
@@ -1025,11 +1025,11 @@ using System.ComponentModel;
         #region Private Dialog Functions
         private void ShowResetAllDialog()
             {
-            MessageDialog DailogStat = new MessageDialog();
-            DailogStat.SetMessageDialogType(GlobalEnumerations.MessageDialogType.ResetAllStatistics,null);
-            DailogStat.Owner = ApplicationManager.GetManager().MainWindowObject as Window;
-            DailogStat.ShowDialog();
-            if (DailogStat.ActionType == GlobalEnumerations.MessageActionType.Yes)
+            MessageDialog DialogStat = new MessageDialog();
+            DialogStat.SetMessageDialogType(GlobalEnumerations.MessageDialogType.ResetAllStatistics,null);
+            DialogStat.Owner = ApplicationManager.GetManager().MainWindowObject as Window;
+            DialogStat.ShowDialog();
+            if (DialogStat.ActionType == GlobalEnumerations.MessageActionType.Yes)
                 {
                 Mouse.OverrideCursor = Cursors.Wait;
 
@@ -1041,7 +1041,7 @@ using System.ComponentModel;
                     // StatScannerObj is set only by the scanner overload of LoadDOM, and the wait
                     // cursor is restored only after this whole sequence.
                     ReturnState = DOMConfig.GetScannerStatistics(StatScannerObj, out StatSC);
-                     if (( ReturnState).Equals(GlobalEnumerations.ScannerObjectStates.GetScannerConfigurationStateSuccess))
+                     if (ReturnState.Equals(GlobalEnumerations.ScannerObjectStates.GetScannerConfigurationStateSuccess))
                         {
                         grdToLoad.DataContext = StatSC;
                         }
@@ -1052,7 +1052,7 @@ using System.ComponentModel;
                     }
                 Mouse.OverrideCursor = Cursors.Arrow;
                 }
-            DailogStat = null;
+            DialogStat = null;
             }
 
         private void ShowResetCategoryDialog(string CategoryValue)
@@ -1061,11 +1061,11 @@ using System.ComponentModel;
            
 
            
-            MessageDialog DailogStat = new MessageDialog();
-            DailogStat.SetMessageDialogType(GlobalEnumerations.MessageDialogType.ResetStatisticsCategory, null);
-            DailogStat.Owner = ApplicationManager.GetManager().MainWindowObject as Window;
-            DailogStat.ShowDialog();
-            if (DailogStat.ActionType == GlobalEnumerations.MessageActionType.Yes)
+            MessageDialog DialogStat = new MessageDialog();
+            DialogStat.SetMessageDialogType(GlobalEnumerations.MessageDialogType.ResetStatisticsCategory, null);
+            DialogStat.Owner = ApplicationManager.GetManager().MainWindowObject as Window;
+            DialogStat.ShowDialog();
+            if (DialogStat.ActionType == GlobalEnumerations.MessageActionType.Yes)
                 {
                 Mouse.OverrideCursor = Cursors.Wait;
 
@@ -1075,7 +1075,7 @@ using System.ComponentModel;
                     // the grid is rebound for the same reason as in ShowResetAllDialog.
                     // CategoryValue is one of the group keys used in SetExpanderWarningIcon.
                     ReturnState = DOMConfig.GetScannerStatistics(StatScannerObj, out StatSC);
-                     if ((ReturnState).Equals(GlobalEnumerations.ScannerObjectStates.GetScannerConfigurationStateSuccess))
+                     if (ReturnState.Equals(GlobalEnumerations.ScannerObjectStates.GetScannerConfigurationStateSuccess))
                         {
                         grdToLoad.DataContext = StatSC;
                         }
@@ -1086,7 +1086,7 @@ using System.ComponentModel;
                     }
                 Mouse.OverrideCursor = Cursors.Arrow;
                 }
-            DailogStat = null;
+            DialogStat = null;
             }
 
         private void UpdateStatScannerObject()
@@ -1111,8 +1111,7 @@ using System.ComponentModel;
             Date = ucStatisticsHeader.tblTimeStamp.Text; 
             try
             {
-                DateTime tempdatetime = new DateTime();
-                tempdatetime = DateTime.Parse(Date);
+                DateTime tempdatetime = DateTime.Parse(Date);
                 if (DateTime.Compare(StatSC.TimeStamp, tempdatetime) != 0)
                     StatSC.IsSavedToPC = false;
                 StatSC.TimeStamp = tempdatetime;
@@ -1248,21 +1247,21 @@ using System.ComponentModel;
             // Notes and the header timestamp are copied into StatSC first, so the mail carries the
             // current edits.
             UpdateStatScannerObject(); 
-            GlobalEnumerations.IOReturnCodes ReturnCode =ApplicationManager.GetManager().EmailScannerStatistics(StatSC);
+            ApplicationManager.GetManager().EmailScannerStatistics(StatSC);
             }
 
        
         private void ucStatistics_PrintStatReport()
             {
-            StatisticsReportData mydata = new StatisticsReportData();
+            StatisticsReportData reportData = new StatisticsReportData();
 
             UpdateStatScannerObject(); 
             // The report receives the live grid, not a copy, so the expander states changed below
             // are what the report sees.
-            mydata.StatData = grdToLoad;
-            mydata.StatScanner = StatSC;
-            mydata.TimeStamp = ucStatisticsHeader.tblTimeStamp.Text;
-            mydata.ExpList = ExpList;
+            reportData.StatData = grdToLoad;
+            reportData.StatScanner = StatSC;
+            reportData.TimeStamp = ucStatisticsHeader.tblTimeStamp.Text;
+            reportData.ExpList = ExpList;
         
             // ExpMemoryList records each category's state before printing, indexed by its position
             // in ExpList.
@@ -1280,18 +1279,18 @@ using System.ComponentModel;
 
             Boolean NotesExpanded = ExpNotes.IsExpanded; 
             ExpNotes.IsExpanded = true; 
-            Boolean NotesTrue = false; 
+            Boolean NotesWatermarkCleared = false; 
             // The watermark is blanked for the report and put back after the modal dialog closes.
-            // NotesTrue records whether it was there.
+            // NotesWatermarkCleared records whether it was there.
             if (NotesBox.Text == "Type Here")
                 {
-                NotesTrue = true; 
+                NotesWatermarkCleared = true; 
                 NotesBox.Text = ""; 
                 }
             
             ConfigPopupDialog ReportDialog = new ConfigPopupDialog();
             ReportDialog.Owner = ApplicationManager.GetManager().MainWindowObject as Window;
-            ReportDialog.SetReportDialogDisplayType(GlobalEnumerations.LoadDialogType.PrintReportStatistics,mydata); 
+            ReportDialog.SetReportDialogDisplayType(GlobalEnumerations.LoadDialogType.PrintReportStatistics,reportData); 
             // ShowDialog blocks until the report dialog closes, so the restoring code below runs
             // only after that.
             ReportDialog.ShowDialog();
@@ -1304,7 +1303,7 @@ using System.ComponentModel;
                 count++;
                 }
             ExpNotes.IsExpanded = NotesExpanded; 
-            if (NotesTrue==true)
+            if (NotesWatermarkCleared==true)
                 {
                 NotesBox.Text = "Type Here";
                 }
